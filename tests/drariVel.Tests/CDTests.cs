@@ -36,7 +36,7 @@ namespace drariVel.Tests
 				Thread.Sleep(10);
 			}
 			int done = 0, total = 0;
-			Assert.Equal(7, cd.BlockProgress(ref done, ref total));
+			Assert.Equal(stop ? 2 : 7, cd.BlockProgress(ref done, ref total));
 			return done;
 		}
 

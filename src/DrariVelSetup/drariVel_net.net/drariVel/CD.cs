@@ -144,7 +144,7 @@ namespace drariVel
 
 		private void CDBurner_BurnCompleted(uint status)
 		{
-			m_Status = BURN_CODES.BC_BURN_COMPLETE;
+			m_Status = status == 0 ? BURN_CODES.BC_BURN_COMPLETE : BURN_CODES.BC_START_FAILED;
 		}
 
 		private void CDBurner_ClosingDisc(int nEstimatedSeconds)

@@ -31,7 +31,7 @@ namespace XPBurn
 		public event Action<int> ClosingDisc;
 		public event Action<int> PreparingBurn;
 
-		public Dictionary<string, string> FilesToBrun { get; } = new Dictionary<string, string>();
+		public Dictionary<string, string> FilesToBurn { get; } = new Dictionary<string, string>();
 		public string VolumeName { get; set; }
 		public RecordType ActiveFormat { get; set; }
 		public bool Cancel { get; set; }
@@ -60,12 +60,12 @@ namespace XPBurn
 			{
 				throw new FileNotFoundException(null, filename);
 			}
-			FilesToBrun[filename] = nameOnCD.Substring(Path.GetPathRoot(nameOnCD).Length);
+			FilesToBurn[filename] = nameOnCD.Substring(Path.GetPathRoot(nameOnCD).Length);
 		}
 
 		public void RemoveFile(string filename)
 		{
-			FilesToBrun.Remove(filename);
+			FilesToBurn.Remove(filename);
 		}
 
 		public void RecordDisc(bool simulate, bool ejectAfterBurn)
@@ -75,7 +75,7 @@ namespace XPBurn
 				throw new IOException("The disc is not blank");
 			}
 			Cancel = false;
-			List<KeyValuePair<string, string>> files = FilesToBrun.ToList();
+			List<KeyValuePair<string, string>> files = FilesToBurn.ToList();
 			new Thread(() => Burn(files, simulate)).Start();
 		}
 

@@ -71,7 +71,7 @@ namespace drariVel
 
 		public int BurnCount()
 		{
-			return m_CDBurner != null ? m_CDBurner.FilesToBrun.Count : 0;
+			return m_CDBurner != null ? m_CDBurner.FilesToBurn.Count : 0;
 		}
 
 		public bool CanStart()
